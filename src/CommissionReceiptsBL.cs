@@ -1,14 +1,10 @@
 using System;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;
-using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI.CommonLib;
 using Bralerio.Shared;
 using Bralerio.Shared.DataAccess;
-using Bralerio.Shared.CommonLibrary;
 using System.Data;
 using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MI;
-using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MI.LookUp;
 using Bralerio.Shared.VMGold.MI;
-using Bralerio.Shared.VMGold.MI.Common;
 using Bralerio.AppServices.BridgeFactory.VMGold.MI.CommonLib;
 using Bralerio.AppServices.IBridge.VMGold.MI.CommonLib;
 using Bralerio.AppServices.BridgeFactory.VMGold.MI.LookUp;
