@@ -11,8 +11,6 @@ using Bralerio.AppServices.BridgeFactory.VMGold.MI.CommonLib;
 using Bralerio.AppServices.BridgeFactory.VMGold.MI.LookUp;
 using Bralerio.AppServices.IBridge.VMGold.MI.CommonLib;
 using Bralerio.AppServices.IBridge.VMGold.MI.LookUp;
-using Bralerio.Shared.VMGold.MI.Common;
-using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MI.CommonLib;
 using Bralerio.AppServices.Exception;
 using System.Configuration;
 
