@@ -1,14 +1,10 @@
 using System;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;
-using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI.CommonLib;
 using Bralerio.Shared;
 using Bralerio.Shared.DataAccess;
-using Bralerio.Shared.CommonLibrary;
 using System.Data;
 using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MI;
-using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MI.LookUp;
 using Bralerio.Shared.VMGold.MI;
-using Bralerio.Shared.VMGold.MI.Common;
 
 namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 {
@@ -30,8 +26,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
         }
 
         /// <summary>
-        /// Use this constructor to supply the connection. The DataLibrary property on this class
-        /// does not store a value.
+        /// Use this constructor to supply the connection.
         /// </summary>
         public CommissionRecoveryBL(DataLib dataLib)
         {
@@ -119,19 +114,22 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
         {
             set
             {
+                this.dataLibrary = value;
             }
             get
             {
-                return null;
+                return this.dataLibrary;
             }
         }
         public DataRow GetMasterRow()
         {
-            return null;
+            this.CreateDALInstance();
+            return this.iTransactionDAL.GetMasterRow(null);
         }
         public DataSet GetMasterDetailData(DBParameters parameters)
         {
-            return null;
+            this.CreateDALInstance();
+            return this.iTransactionDAL.GetMasterDetailData(parameters);
         }
 
         /// <summary>
