@@ -34,6 +34,21 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
         }
 
         /// <summary>
+        /// The condition that picks the rows under the key given as @Key.
+        /// </summary>
+        private string ByKey
+        {
+            get { return " WHERE " + Quote(this.keyColumn) + " = @Key"; }
+        }
+
+        private int Execute(string sql, object key, DBParameters parameters)
+        {
+            parameters.Add(new DBParameter("@Key", key));
+            using (NpgsqlCommand command = this.dataLibrary.CreateCommand(sql + this.ByKey, parameters))
+                return command.ExecuteNonQuery();
+        }
+
+        /// <summary>
         /// The given key columns (comma-separated) of every master row, ordered by them.
         /// </summary>
         public DataTable GetMasterKeyData(string sortColumn)
@@ -48,7 +63,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
         /// </summary>
         public DataRow GetMasterRow(object objID)
         {
-            DataTable dataTable = this.dataLibrary.GetDataTable("SELECT * FROM " + Quote(this.masterTable) + " WHERE " + Quote(this.keyColumn) + " = @Key",
+            DataTable dataTable = this.dataLibrary.GetDataTable("SELECT * FROM " + Quote(this.masterTable) + this.ByKey,
                 new DBParameters { new DBParameter("@Key", objID) }, this.masterTable);
             if (objID == null)
                 return dataTable.NewRow();
@@ -86,7 +101,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
                 return true;
             }
 
-            DBParameters parameters = new DBParameters { new DBParameter("@Key", masterRow[this.keyColumn]) };
+            DBParameters parameters = new DBParameters();
             List<string> assignments = new List<string>();
             foreach (DataColumn column in masterRow.Table.Columns)
             {
@@ -95,9 +110,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
                 assignments.Add(Quote(column.ColumnName) + " = @p" + parameters.Count);
                 parameters.Add(new DBParameter("@p" + parameters.Count, masterRow[column]));
             }
-            using (NpgsqlCommand command = this.dataLibrary.CreateCommand("UPDATE " + Quote(this.masterTable) + " SET " + string.Join(", ", assignments)
-                + " WHERE " + Quote(this.keyColumn) + " = @Key", parameters))
-                return command.ExecuteNonQuery() > 0;
+            return this.Execute("UPDATE " + Quote(this.masterTable) + " SET " + string.Join(", ", assignments), masterRow[this.keyColumn], parameters) > 0;
         }
 
         /// <summary>
@@ -141,9 +154,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
                 if (this.detailTable != null && detailsDataSet != null && detailsDataSet.Tables.Contains(this.detailDataName))
                 {
                     object masterKey = masterRow[this.keyColumn];
-                    using (NpgsqlCommand command = this.dataLibrary.CreateCommand("DELETE FROM " + Quote(this.detailTable) + " WHERE " + Quote(this.keyColumn) + " = @Key",
-                        new DBParameters { new DBParameter("@Key", masterKey) }))
-                        command.ExecuteNonQuery();
+                    this.Execute("DELETE FROM " + Quote(this.detailTable), masterKey, new DBParameters());
                     foreach (DataRow detailRow in detailsDataSet.Tables[this.detailDataName].Rows)
                         if (detailRow.RowState != DataRowState.Deleted)
                             this.Insert(this.detailTable, detailRow, masterKey);
@@ -170,9 +181,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
         /// </summary>
         public bool DeleteMaster(object objID)
         {
-            using (NpgsqlCommand command = this.dataLibrary.CreateCommand("DELETE FROM " + Quote(this.masterTable) + " WHERE " + Quote(this.keyColumn) + " = @Key",
-                new DBParameters { new DBParameter("@Key", objID) }))
-                return command.ExecuteNonQuery() > 0;
+            return this.Execute("DELETE FROM " + Quote(this.masterTable), objID, new DBParameters()) > 0;
         }
     }
 }
