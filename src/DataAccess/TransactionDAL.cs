@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;
 using Bralerio.Shared.DataAccess;
 using Npgsql;
@@ -101,16 +102,27 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
                 return true;
             }
 
+            List<string> columns = new List<string>();
+            DBParameters parameters = this.ColumnValues(masterRow, columns);
+            return this.Execute("UPDATE " + Quote(this.masterTable) + " SET " + string.Join(", ", columns.Select((column, index) => column + " = " + parameters[index].Name)),
+                masterRow[this.keyColumn], parameters) > 0;
+        }
+
+        /// <summary>
+        /// Adds the row's columns other than the key, quoted, to columns, and gives their values as
+        /// the parameters @p0, @p1, ... in the same order.
+        /// </summary>
+        private DBParameters ColumnValues(DataRow dataRow, List<string> columns)
+        {
             DBParameters parameters = new DBParameters();
-            List<string> assignments = new List<string>();
-            foreach (DataColumn column in masterRow.Table.Columns)
+            foreach (DataColumn column in dataRow.Table.Columns)
             {
                 if (column.ColumnName == this.keyColumn)
                     continue;
-                assignments.Add(Quote(column.ColumnName) + " = @p" + parameters.Count);
-                parameters.Add(new DBParameter("@p" + parameters.Count, masterRow[column]));
+                columns.Add(Quote(column.ColumnName));
+                parameters.Add(new DBParameter("@p" + parameters.Count, dataRow[column]));
             }
-            return this.Execute("UPDATE " + Quote(this.masterTable) + " SET " + string.Join(", ", assignments), masterRow[this.keyColumn], parameters) > 0;
+            return parameters;
         }
 
         /// <summary>
@@ -119,15 +131,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MI
         /// </summary>
         private object Insert(string table, DataRow dataRow, object masterKey)
         {
-            DBParameters parameters = new DBParameters();
             List<string> columns = new List<string>();
-            foreach (DataColumn column in dataRow.Table.Columns)
-            {
-                if (column.ColumnName == this.keyColumn)
-                    continue;
-                columns.Add(Quote(column.ColumnName));
-                parameters.Add(new DBParameter("@p" + parameters.Count, dataRow[column]));
-            }
+            DBParameters parameters = this.ColumnValues(dataRow, columns);
             if (masterKey != null)
             {
                 columns.Add(Quote(this.keyColumn));
