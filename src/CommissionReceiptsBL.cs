@@ -138,7 +138,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
         /// <returns>DataRow</returns>
         public DataRow GetMasterRow()
         {
-            DataTable dataTable = null;
             try
             {
                 // The first call asks the DAL for a blank row shaped like the master table. Later
@@ -150,10 +149,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                 }
                 else
                 {
-                    dataTable = this.dataRow.Table;
                     // NewRow gives a detached row with the table's defaults. It is not added to
                     // the table, so the caller decides whether it is saved.
-                    this.dataRow = dataTable.NewRow();
+                    this.dataRow = this.dataRow.Table.NewRow();
                 }
                 return this.dataRow;
             }

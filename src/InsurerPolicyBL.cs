@@ -121,7 +121,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
         /// <returns>DataRow</returns>
         public DataRow GetMasterRow()
         {
-            DataTable dataTable = null;
             try
             {
                 // The first call gets a blank row from the DAL by passing a null key. Later calls
@@ -134,8 +133,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                 }
                 else
                 {
-                    dataTable = this.dataRow.Table;
-                    this.dataRow = dataTable.NewRow();
+                    this.dataRow = this.dataRow.Table.NewRow();
                 }
                 return this.dataRow;
             }

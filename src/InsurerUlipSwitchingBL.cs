@@ -64,8 +64,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
         /// <returns>DataRow</returns>
         public DataRow GetMasterRow(object objID)
         {
-            DataTable tblERPRODU = null;
-
             // While no row is cached, the DAL fetches the row for objID. Otherwise a detached
             // NewRow from the cached row's table is returned and objID is ignored.
             if (this.dataRow == null)
@@ -78,8 +76,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
             }
             else
             {
-                tblERPRODU = this.dataRow.Table;
-                this.dataRow = tblERPRODU.NewRow();
+                this.dataRow = this.dataRow.Table.NewRow();
                 return dataRow;
             }
         }

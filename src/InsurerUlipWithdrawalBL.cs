@@ -92,7 +92,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 		/// <returns></returns>
 		public DataRow GetMasterRow(object objID)
 		{
-			DataTable mDataTable = null ;
 			if(this.dataRow == null)
 			{
 				this.CreateDALInstance();
@@ -100,8 +99,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 			}
 			else
 			{
-				mDataTable = dataRow.Table;
-				dataRow = mDataTable.NewRow();				
+				dataRow = dataRow.Table.NewRow();
 			}	
 			return dataRow;
 		}

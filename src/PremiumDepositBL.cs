@@ -143,7 +143,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 		/// <returns></returns>
 		public DataRow GetMasterRow()
 		{
-			DataTable mDataTable = null ;
 			try
 			{
 				// The first call asks the data layer for a row with a null key and caches it.
@@ -156,8 +155,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 				}
 				else
 				{
-					mDataTable = dataRow.Table;
-					dataRow = mDataTable.NewRow();				
+					dataRow = dataRow.Table.NewRow();
 				}	
 				return dataRow;
 			}
