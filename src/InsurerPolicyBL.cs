@@ -242,12 +242,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
                 // are stored with it. Term and PremTerm must fit in a short. A larger value throws
                 // OverflowException, which is wrapped as a system exception below.
                 DateTime dtPremEnd = this.iCalculatorBridge.GetPremEndDate(Convert.ToDateTime(masterRow["CommDate"]),
-                                     (short)Convert.ToInt16(masterRow["PremTerm"]));
+                                     Convert.ToInt16(masterRow["PremTerm"]));
 
                 masterRow["PremEndDate"] = dtPremEnd;
 
                 DateTime dtmaturity = this.iCalculatorBridge.GetMaturityDate(Convert.ToDateTime(masterRow["CommDate"]),
-                                    (short)Convert.ToInt16(masterRow["Term"]));
+                                    Convert.ToInt16(masterRow["Term"]));
 
                 masterRow["MatuDate"] = dtmaturity;
 

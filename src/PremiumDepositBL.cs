@@ -249,7 +249,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MI
 		/// <returns></returns>
 		public bool ValidatePremium(DataRow premiumData)
 		{
-			bool isValidat = false;
 			int isPremDepoEntryExist = 0;
 			try
 			{
