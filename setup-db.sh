@@ -9,7 +9,12 @@ if [ ! -x /usr/lib/postgresql/15/bin/postgres ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql
 fi
 pg_lsclusters -h | grep -q '^15 *main ' || pg_createcluster 15 main
-pg_ctlcluster 15 main status >/dev/null || pg_ctlcluster 15 main start
+# Asks the server itself: a server that is still shutting down keeps its pid file but refuses connections,
+# so the start is tried again until it takes.
+for _ in $(seq 30); do
+    pg_isready -q && break
+    pg_ctlcluster 15 main start || sleep 1
+done
 
 runuser -u postgres -- psql -v ON_ERROR_STOP=1 -q <<'SQL'
 SELECT 'CREATE ROLE mi LOGIN' WHERE NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'mi') \gexec
